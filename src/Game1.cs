@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 
@@ -45,6 +44,8 @@ namespace Nightmare
         public Game1()
         {
             graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 800;
+            graphics.PreferredBackBufferHeight = 600;
             content = new ContentManager(Services);
         }
 
@@ -68,23 +69,17 @@ namespace Nightmare
 
 
         /// <summary>
-        /// Load your graphics content.  If loadAllContent is true, you should
-        /// load content from both ResourceManagementMode pools.  Otherwise, just
-        /// load ResourceManagementMode.Manual content.
+        /// Load your graphics content.
         /// </summary>
-        /// <param name="loadAllContent">Which type of content to load</param>
-        protected override void LoadGraphicsContent(bool loadAllContent)
+        protected override void LoadContent()
         {
-            if (loadAllContent)
-            {
-                LoadResources();
-            }
+            LoadResources();
         }
 
         private void LoadResources()
         {
             // This local manager shadows the field. The pavement textures belong to it, not to the
-            // manager unloaded in UnloadGraphicsContent.
+            // manager unloaded in UnloadContent.
             ContentManager content = new ContentManager(Services);
 
             for (int row = 0; row < 24; row++)
@@ -97,18 +92,11 @@ namespace Nightmare
         }
 
         /// <summary>
-        /// Unload your graphics content. If unloadAllContent is true, you should
-        /// unload content from both ResourceManagementMode pools.  Otherwise, just
-        /// unload ResourceManagementMode.Manual content.  Manual content will get
-        /// Disposed by the GraphicsDevice during a Reset.
+        /// Unload your graphics content.
         /// </summary>
-        /// <param name="unloadAllContent">Which type of content to unload</param>
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected override void UnloadContent()
         {
-            if (unloadAllContent)
-            {
-                content.Unload();
-            }
+            content.Unload();
         }
 
 
@@ -411,7 +399,7 @@ namespace Nightmare
         {
             graphics.GraphicsDevice.Clear(Color.Black);
 
-            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Tiles of 171x57 are placed every 126 by 56 pixels, so neighbours overlap. Starting
             // at x -40, the eight columns reach -40 + 7*126 + 171 = 1013.
@@ -452,7 +440,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.BuildingSprites[i].Texture, theCity.BuildingSprites[i].Destination, theCity.BuildingSprites[i].Source, new Color(255, 255, 255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.BuildingSprites[i].Texture, theCity.BuildingSprites[i].Destination, theCity.BuildingSprites[i].Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
             }
 
             for (int i = 0; i < theCity.Citizens.Length; i++)
@@ -464,7 +452,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.Citizens[i].CitizenSprite.Texture, theCity.Citizens[i].CitizenSprite.Destination, theCity.Citizens[i].CitizenSprite.Source, new Color(255, 255, 255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.Citizens[i].CitizenSprite.Texture, theCity.Citizens[i].CitizenSprite.Destination, theCity.Citizens[i].CitizenSprite.Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
             }
             for (int i = 0; i < theCity.Soldiers.Length; i++)
             {
@@ -475,7 +463,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.Soldiers[i].SoldierSprite.Texture, theCity.Soldiers[i].SoldierSprite.Destination, theCity.Soldiers[i].SoldierSprite.Source, new Color(255, 255, 255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.Soldiers[i].SoldierSprite.Texture, theCity.Soldiers[i].SoldierSprite.Destination, theCity.Soldiers[i].SoldierSprite.Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
             }
 
             // The mummy is drawn after buildings, citizens and soldiers so it stays on top, and
