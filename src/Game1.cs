@@ -183,14 +183,16 @@ namespace Nightmare
             //Updating things that move
             counter += gameTime.ElapsedGameTime.Seconds;
             //Citizens
+            // The strike frame is read once, so every citizen and soldier within reach is hit.
+            bool strike = theMummy.mMummy.TexturePositionX == 516;
             for (int i = 0; i < theCity.Citizens.Length; i++)
             {
                 theCity.Citizens[i].Update(gameTime.ElapsedGameTime.TotalSeconds);
                 //Determining death via mummy raise dead ability
-                if (theMummy.mMummy.TexturePositionX == 516 && (Math.Abs(theMummy.mMummy.Position.X + 25 - (theCity.Citizens[i].CitizenSprite.Position.X + 29)) +
+                if (strike && (Math.Abs(theMummy.mMummy.Position.X + 25 - (theCity.Citizens[i].CitizenSprite.Position.X + 29)) +
                     Math.Abs(theMummy.mMummy.Position.Y + 50 - (theCity.Citizens[i].CitizenSprite.Position.Y + 54)) <= 90))
                 {
-                    // Reached only while the mummy's frame sits at texture column 516 and the
+                    // Reached only while the mummy's frame sat at texture column 516 and the
                     // citizen is within 90 of it. Distance is Manhattan distance between points
                     // offset into each sprite (+25,+50 for the mummy, +29,+54 for the citizen).
                     // Example: mummy at (100,100) and citizen at (150,120) give |125-179| +
@@ -220,7 +222,7 @@ namespace Nightmare
                 theCity.Soldiers[i].Update(gameTime.ElapsedGameTime.TotalSeconds);
 
                 //Determining death via mummy raise dead ability
-                if (theMummy.mMummy.TexturePositionX == 516 && (Math.Abs(theMummy.mMummy.Position.X + 25 - (theCity.Soldiers[i].SoldierSprite.Position.X + 29)) + 
+                if (strike && (Math.Abs(theMummy.mMummy.Position.X + 25 - (theCity.Soldiers[i].SoldierSprite.Position.X + 29)) + 
                     Math.Abs(theMummy.mMummy.Position.Y + 50 - (theCity.Soldiers[i].SoldierSprite.Position.Y + 54)) <= 90))
                 {
                     theCity.Soldiers[i].HP -= 50;
