@@ -473,12 +473,13 @@ namespace Nightmare
                 if (!item.Value.theSprite.Visible)
                 {
                     // A reused locust restarts at the mummy's centre, offset by half the 50x100
-                    // sprite. The Projectile keeps its original target and slope.
+                    // sprite, and is aimed at the new target.
                     item.Value.theSprite.StartPosition = new Microsoft.Xna.Framework.Vector2
                         (mMummy.Position.X + 25, mMummy.Position.Y + 50);
                     item.Value.theSprite.Position = new Microsoft.Xna.Framework.Vector2
                         (mMummy.Position.X + 25, mMummy.Position.Y + 50);
                     item.Value.theSprite.Visible = true;
+                    Locusts[item.Key] = new Projectile(item.Value.theSprite, x, y);
                     newLocust = false;
                     break;
                 }
@@ -509,6 +510,7 @@ namespace Nightmare
                     item.Value.theSprite.Position = new Microsoft.Xna.Framework.Vector2
                         (mMummy.Position.X + 30, mMummy.Position.Y);
                     item.Value.theSprite.Visible = true;
+                    Locusts2[item.Key] = new Projectile(item.Value.theSprite, x, y);
                     newLocust = false;
                     break;
                 }

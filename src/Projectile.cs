@@ -59,7 +59,7 @@ namespace Nightmare
                     mSprite.Direction = Sprite.eDirection.NW;
                     mSprite.TexturePositionX = mSprite.Height * 3;
                 }
-                mSprite.Position = new Microsoft.Xna.Framework.Vector2(mSprite.Position.X + 1, mSprite.Position.Y);
+                mSprite.Position = new Microsoft.Xna.Framework.Vector2(mSprite.Position.X + 1, mSprite.Position.Y + slope);
 
             }
             else
@@ -75,16 +75,13 @@ namespace Nightmare
                     mSprite.Direction = Sprite.eDirection.NE;
                     mSprite.TexturePositionX = mSprite.Height * 2;
                 }
-                mSprite.Position = new Microsoft.Xna.Framework.Vector2(mSprite.Position.X - 1, mSprite.Position.Y);
+                mSprite.Position = new Microsoft.Xna.Framework.Vector2(mSprite.Position.X - 1, mSprite.Position.Y - slope);
 
 
 
             }
-
-            // Y moves by the slope each frame while x moves by exactly 1. This only follows the
-            // line while x is heading toward the target; moving left with a positive slope still
-            // adds slope to y.
-            mSprite.Position = new Microsoft.Xna.Framework.Vector2(mSprite.Position.X, mSprite.Position.Y + slope);
+            // Y moves by the slope for each pixel that x moves, so the sprite follows the line to
+            // the target from either side.
 
         }
 
