@@ -178,7 +178,7 @@ namespace Nightmare.Tests
                 Soldier soldier = city.Soldiers[0];
                 near.Move(-5000 + 30, -5000 - 70);        // centre 32 from the mummy's
                 far.Move(-5000 + 341, -5000 + 346);       // centre 95 off
-                soldier.Move(-5000 + 286, -5000 + 186);   // centre on the mummy's
+                soldier.Move((int)(406 - soldier.SoldierSprite.Position.X), (int)(266 - soldier.SoldierSprite.Position.Y)); // centre 80 off
                 for (int strike = 1; strike <= 5; strike++)
                 {
                     mummy.CurrentMummyState = Mummy.MummyState.Attacking;
@@ -275,7 +275,7 @@ namespace Nightmare.Tests
             using (Game1 game = Play.Start())
             {
                 Interface panel = Play.Get<Interface>(game, "theInterface");
-                panel.Update(0, 75, 150, 25, 100);
+                panel.Update(0, 90, 150, 70, 100);
                 Color[] screen = Play.Render(game);
                 int health = 0, mana = 0;
                 for (int x = 0; x < 200; x++)
@@ -283,7 +283,7 @@ namespace Nightmare.Tests
                     if (screen[515 * 800 + x] == HealthColour) health++;
                     if (screen[572 * 800 + x] == ManaColour) mana++;
                 }
-                Assert.Equal(new[] { 64, 32 }, new[] { health, mana });
+                Assert.Equal(new[] { 77, 90 }, new[] { health, mana });
 
                 Mouse.SetPosition(190, 500);
                 panel.UpdateMouse(0);

@@ -25,7 +25,7 @@ namespace Nightmare.Tests
                 Sprite solid = new Sprite(new Rectangle(0, 0, 10, 10), new Rectangle(0, 0, 10, 10), Play.Solid(game, 10, 10, 255));
                 Sprite faint = new Sprite(new Rectangle(5, 5, 10, 10), new Rectangle(0, 0, 10, 10), Play.Solid(game, 10, 10, 20));
                 Sprite seen = new Sprite(new Rectangle(5, 5, 10, 10), new Rectangle(0, 0, 10, 10), Play.Solid(game, 10, 10, 21));
-                Assert.False(Sprite.Intersects(solid, faint));
+                Assert.False(Sprite.Intersects(solid, faint) || Sprite.Intersects(faint, solid));
                 Assert.True(Sprite.Intersects(solid, seen));
                 seen.Position = new Vector2(10, 0);
                 Assert.False(Sprite.Intersects(solid, seen));
