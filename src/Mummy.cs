@@ -348,12 +348,12 @@ namespace Nightmare
                     mMummy.Direction = Sprite.eDirection.None;
 
                 }
-                else if ((destx >= mMummy.Position.X) && (desty > mMummy.Position.Y))
+                else if ((destx >= mMummy.Position.X) && (desty >= mMummy.Position.Y))
                 {
                     CurrentMummyState = MummyState.Walking;
                     mMummy.Direction = Sprite.eDirection.SE;
                 }
-                else if ((destx <= mMummy.Position.X) && (desty > mMummy.Position.Y))
+                else if ((destx <= mMummy.Position.X) && (desty >= mMummy.Position.Y))
                 {
                     CurrentMummyState = MummyState.Walking;
                     mMummy.Direction = Sprite.eDirection.SW;

@@ -40,7 +40,7 @@ namespace Nightmare.Tests
                 Vector2 last = mummy.mMummy.Position;
                 bool walked = false, steps = true;
                 int row = -1;
-                bool done = Play.RunWithClick(game, 1, 450, 320, () =>
+                bool done = Play.RunWithClick(game, 1, 450, 300, () =>
                 {
                     Vector2 now = mummy.mMummy.Position;
                     steps &= Math.Abs(now.X - last.X) <= 1 && Math.Abs(now.Y - last.Y) <= 1;
@@ -55,8 +55,8 @@ namespace Nightmare.Tests
                 Assert.True(done);
                 Assert.True(steps);
                 Assert.Equal(145, row);
-                Assert.Equal(new Point(425, 270), new Point(mummy.destx, mummy.desty));
-                Assert.True(Math.Abs(last.X - 425) + Math.Abs(last.Y - 270) <= 5);
+                Assert.Equal(new Point(425, 250), new Point(mummy.destx, mummy.desty));
+                Assert.True(Math.Abs(last.X - 425) + Math.Abs(last.Y - 250) <= 5);
             }
         }
 
