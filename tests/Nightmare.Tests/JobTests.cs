@@ -97,14 +97,10 @@ namespace Nightmare.Tests
                 Assert.NotEqual(BuildingColour, screen[300 * 800 + 520]);
                 Assert.Equal(BuildingColour, screen[200 * 800 + 20]);
 
-                Mummy mummy = Play.Mummy(game);
                 Sprite lamp = Play.City(game).Footprints[1];
                 lamp.Texture = Play.Solid(game, 85, 150, 255);
                 lamp.Position = new Vector2(401, 250);
-                mummy.destx = 600;
-                mummy.desty = 250;
-                mummy.CurrentMummyState = Mummy.MummyState.Walking;
-                Play.Step(game, 0.01);
+                Mummy mummy = Play.WalkEastOneFrame(game);
                 Assert.Equal(Mummy.MummyState.Standing, mummy.CurrentMummyState);
                 Assert.Equal(new Vector2(350, 250), mummy.mMummy.Position);
                 Assert.False(Sprite.Intersects(mummy.Footprint, lamp));
@@ -132,14 +128,10 @@ namespace Nightmare.Tests
                 Assert.Equal(3, reached.Count);
 
                 Play.ClearStreets(game);
-                Mummy mummy = Play.Mummy(game);
                 Citizen blocker = Play.City(game).Citizens[4];
                 blocker.Move(-5000 + 101, -5000 - 50);
                 blocker.Footprint.Texture = Play.Solid(game, 58, 103, 255);
-                mummy.destx = 600;
-                mummy.desty = 250;
-                mummy.CurrentMummyState = Mummy.MummyState.Walking;
-                Play.Step(game, 0.01);
+                Mummy mummy = Play.WalkEastOneFrame(game);
                 Assert.Equal(Mummy.MummyState.Standing, mummy.CurrentMummyState);
                 Assert.Equal(new Vector2(350, 250), mummy.mMummy.Position);
             }

@@ -43,6 +43,17 @@ namespace Nightmare.Tests
             Call(game, "Update", new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds)));
         }
 
+        /// <summary>Sends the mummy walking east from where it stands, for one frame.</summary>
+        public static Mummy WalkEastOneFrame(Game1 game)
+        {
+            Mummy mummy = Mummy(game);
+            mummy.destx = 600;
+            mummy.desty = (int)mummy.mMummy.Position.Y;
+            mummy.CurrentMummyState = Nightmare.Mummy.MummyState.Walking;
+            Step(game, 0.01);
+            return mummy;
+        }
+
         /// <summary>Moves every citizen and soldier far off, out of reach of the mummy.</summary>
         public static void ClearStreets(Game1 game)
         {
