@@ -292,7 +292,10 @@ namespace Nightmare.Tests
         public void ExitButtonClosesTheGame()
         {
             using (Game1 game = Play.Start())
+            {
                 Assert.False(Play.RunWithClick(game, 1, 210, 510, () => false, 3));
+                Assert.Equal(ButtonState.Pressed, Play.Get<MouseState>(game, "current_mouse").LeftButton);
+            }
             using (Game1 game = Play.Start())
                 Assert.True(Play.RunWithClick(game, 1, 190, 510, () => false, 15));
         }

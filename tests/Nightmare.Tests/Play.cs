@@ -85,13 +85,14 @@ namespace Nightmare.Tests
         }
 
         /// <summary>
-        /// Runs the game's own loop while xdotool presses a mouse button at (x, y) of the window.
-        /// The game is left when done() holds or after the timeout; returns false on the timeout.
+        /// Runs the game's own loop while xdotool presses a mouse button at (x, y) of the window and
+        /// holds it, so that no tick can miss the press, until done() holds or the timeout, counted
+        /// from the first tick; then lets it go. Returns false on the timeout.
         /// </summary>
         public static bool RunWithClick(Game1 game, int button, int x, int y, Func<bool> done, double timeout)
         {
             Driver driver = new Driver(game, done, timeout,
-                string.Format("sleep 1 mousemove {0} {1} sleep 0.3 mousedown {2} sleep 0.3 mouseup {2}",
+                string.Format("sleep 1 mousemove {0} {1} sleep 0.3 mousedown {2}",
                 game.Window.ClientBounds.X + x, game.Window.ClientBounds.Y + y, button));
             game.Components.Add(driver);
             // MonoGame leaves the GL context of a disposed game for the next game loop to delete,
@@ -101,6 +102,7 @@ namespace Nightmare.Tests
             game.Run();
             // The button is let go before the next game starts.
             driver.xdotool.WaitForExit();
+            Process.Start("xdotool", "mouseup " + button).WaitForExit();
             return !driver.TimedOut;
         }
 
@@ -110,7 +112,7 @@ namespace Nightmare.Tests
             double timeout;
             string clicks;
             public Process xdotool;
-            Stopwatch clock = Stopwatch.StartNew();
+            Stopwatch clock = new Stopwatch();
             public bool TimedOut;
 
             public Driver(Game game, Func<bool> done, double timeout, string clicks) : base(game)
@@ -122,7 +124,7 @@ namespace Nightmare.Tests
 
             public override void Update(GameTime gameTime)
             {
-                if (clicks != null) { xdotool = Process.Start("xdotool", clicks); clicks = null; }
+                if (clicks != null) { xdotool = Process.Start("xdotool", clicks); clicks = null; clock.Start(); }
                 if (done()) Game.Exit();
                 else if (clock.Elapsed.TotalSeconds > timeout) { TimedOut = true; Game.Exit(); }
             }
