@@ -205,11 +205,12 @@ namespace Nightmare
 
                 Col = Sprite.Intersects(theMummy.Footprint, theCity.Citizens[i].Footprint);
                 
-                while (Col && theCity.Citizens[i].CurrentCitizenState != Citizen.CitizenState.Dead)
+                // Only a walk step can be undone: a mummy that did not step this frame stays put.
+                while (Col && theCity.Citizens[i].CurrentCitizenState != Citizen.CitizenState.Dead && (dirX != 0 || dirY != 0))
                 {
                     theMummy.MoveMummy(-dirX, -dirY);
                     theCity.Update(dirX, dirY);
-                    Col = Sprite.Intersects(theMummy.Footprint, theCity.Footprints[i]);
+                    Col = Sprite.Intersects(theMummy.Footprint, theCity.Citizens[i].Footprint);
                     // A push-back does not cancel an attack in progress.
                     if(theMummy.CurrentMummyState != Mummy.MummyState.Attacking)
                         theMummy.CurrentMummyState = Mummy.MummyState.Standing;
@@ -264,11 +265,11 @@ namespace Nightmare
                 //Determining collision with mummy
                 Col = Sprite.Intersects(theMummy.Footprint, theCity.Soldiers[i].Footprint);
 
-                while (Col && theCity.Soldiers[i].CurrentSoldierState != Soldier.SoldierState.Dead)
+                while (Col && theCity.Soldiers[i].CurrentSoldierState != Soldier.SoldierState.Dead && (dirX != 0 || dirY != 0))
                 {
                     theMummy.MoveMummy(-dirX, -dirY);
                     theCity.Update(dirX, dirY);
-                    Col = Sprite.Intersects(theMummy.Footprint, theCity.Footprints[i]);
+                    Col = Sprite.Intersects(theMummy.Footprint, theCity.Soldiers[i].Footprint);
                     if(theMummy.CurrentMummyState != Mummy.MummyState.Attacking)
                         theMummy.CurrentMummyState = Mummy.MummyState.Standing;
                 }

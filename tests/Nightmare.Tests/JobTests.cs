@@ -134,6 +134,12 @@ namespace Nightmare.Tests
                 Mummy mummy = Play.WalkEastOneFrame(game);
                 Assert.Equal(Mummy.MummyState.Standing, mummy.CurrentMummyState);
                 Assert.Equal(new Vector2(350, 250), mummy.mMummy.Position);
+
+                blocker.Move(-4, 0);                      // 3 px into the mummy, which stands
+                Play.Step(game, 0.01);
+                Assert.Equal(new Vector2(350, 250), mummy.mMummy.Position);
+                Play.WalkEastOneFrame(game);
+                Assert.False(Sprite.Intersects(mummy.Footprint, blocker.Footprint));
             }
         }
 
@@ -214,6 +220,11 @@ namespace Nightmare.Tests
                 wall.Position = new Vector2(100, 2000);
                 Play.Step(game, 0.01);
                 Assert.Equal(start.X + 1, soldier.SoldierSprite.Position.X);
+
+                soldier.Move((int)(397 - soldier.SoldierSprite.Position.X), 0);   // 3 px into the mummy
+                soldier.Footprint.Texture = Play.Solid(game, 58, 103, 255);
+                Play.WalkEastOneFrame(game);
+                Assert.False(Sprite.Intersects(mummy.Footprint, soldier.Footprint));
             }
         }
 
