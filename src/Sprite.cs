@@ -193,9 +193,9 @@ namespace Nightmare
                         // Pixels are treated as packed 32-bit values with alpha in the top byte.
                         // Two pixels collide only when both have alpha above 20, so nearly
                         // transparent edges are ignored.
-                        if (((data_a[(x - (int)a.Position.X) + (y - (int)a.Position.Y) * a.TextureWidth] & 0xFF000000) >> 24 > 20)
+                        if (((data_a[(x - (int)a.Position.X + a.TexturePositionX) + (y - (int)a.Position.Y + a.TexturePositionY) * a.Texture.Width] & 0xFF000000) >> 24 > 20)
                             &&
-                            ((data_b[(x - (int)b.Position.X) + (y - (int)b.Position.Y) * b.TextureWidth] & 0xFF000000) >> 24 > 20)
+                            ((data_b[(x - (int)b.Position.X + b.TexturePositionX) + (y - (int)b.Position.Y + b.TexturePositionY) * b.Texture.Width] & 0xFF000000) >> 24 > 20)
                             ) return true;
                     }
                 }

@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -29,6 +30,15 @@ namespace Nightmare.Tests
                 Assert.True(Sprite.Intersects(solid, seen));
                 seen.Position = new Vector2(10, 0);
                 Assert.False(Sprite.Intersects(solid, seen));
+
+                // A 20x20 sheet whose lower-right 10x10 frame alone is opaque.
+                Color[] sheet = new Color[400];
+                for (int i = 200; i < 400; i++) if (i % 20 >= 10) sheet[i] = Color.White;
+                Sprite framed = new Sprite(new Rectangle(5, 5, 10, 10), new Rectangle(10, 10, 10, 10), new Texture2D(game.GraphicsDevice, 20, 20));
+                framed.Texture.SetData(sheet);
+                Assert.True(Sprite.Intersects(solid, framed));
+                framed.TexturePositionY = 0;
+                Assert.False(Sprite.Intersects(solid, framed));
             }
         }
 
