@@ -21,9 +21,10 @@ namespace Nightmare
                 desty = my;
                 mSprite = theSprite;
                 // Slope is fixed at construction from the start point. A destination directly
-                // above or below the start makes the divisor zero, and the result is then infinity
-                // or NaN.
-                slope = ((float)(desty - mSprite.Position.Y)) / ((float)(destx - mSprite.Position.X));
+                // above or below the start is taken as one pixel to its left, the way Update then
+                // steps, so the divisor is never zero.
+                float run = destx - mSprite.Position.X;
+                slope = ((float)(desty - mSprite.Position.Y)) / (run == 0 ? -1 : run);
 
            
         }

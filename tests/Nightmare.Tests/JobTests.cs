@@ -250,7 +250,7 @@ namespace Nightmare.Tests
                 Mummy mummy = Play.Mummy(game);
                 mummy.setActive(new Ability(AbilityList.LOCUSTS));
                 Dictionary<string, Projectile> locusts = Play.Get<Dictionary<string, Projectile>>(mummy, "Locusts");
-                Point[] targets = { new Point(500, 350), new Point(200, 250) };
+                Point[] targets = { new Point(500, 350), new Point(200, 250), new Point(375, 400) };
                 foreach (Point target in targets)
                 {
                     Play.Call(mummy, "doAbility", target.X, target.Y);
@@ -261,7 +261,8 @@ namespace Nightmare.Tests
                     Vector2 end = locust.theSprite.Position;
                     Assert.True(Math.Abs((int)end.X - target.X) + Math.Abs((int)end.Y - target.Y) <= 5);
                 }
-                Assert.Equal(50, mummy.MP);
+                Assert.Equal(25, mummy.MP);
+                mummy.MP = 50;
                 mummy.setActive(new Ability(AbilityList.LOCUSTS2));
                 Play.Call(mummy, "doAbility", 600, 100);
                 Assert.Equal(0, mummy.MP);
