@@ -78,10 +78,7 @@ namespace Nightmare
 
         private void LoadResources()
         {
-            // This local manager shadows the field. The pavement textures belong to it, not to the
-            // manager unloaded in UnloadContent.
-            ContentManager content = new ContentManager(Services);
-
+            // The pavement textures come from the field's manager, which UnloadContent unloads.
             for (int row = 0; row < 24; row++)
             {
                 // All 24 rows share the same pavement texture.
@@ -181,7 +178,7 @@ namespace Nightmare
             }
 
             //Updating things that move
-            counter += gameTime.ElapsedGameTime.Seconds;
+            counter += gameTime.ElapsedGameTime.TotalSeconds;
             //Citizens
             // The strike frame is read once, so every citizen and soldier within reach is hit.
             bool strike = theMummy.mMummy.TexturePositionX == 516;

@@ -63,7 +63,10 @@ namespace Nightmare
             // The hit boxes cover each button's 23x45 destination rectangle, including the right
             // and bottom edges.
             if (current_mouse.X >= 181 && current_mouse.X <= 204 && current_mouse.Y >= 491 && current_mouse.Y <= 536)
+            {
                 exitbutton.TexturePositionX = 23;
+                upgradebutton.TexturePositionX = 0;
+            }
             else 
             { 
                 exitbutton.TexturePositionX = 0;
