@@ -440,7 +440,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.BuildingSprites[i].Texture, theCity.BuildingSprites[i].Destination, theCity.BuildingSprites[i].Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.BuildingSprites[i].Texture, theCity.BuildingSprites[i].Destination, theCity.BuildingSprites[i].Source, new Color(255, 255, 255, MathHelper.Clamp(newAlpha, 0, 255)));
             }
 
             for (int i = 0; i < theCity.Citizens.Length; i++)
@@ -452,7 +452,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.Citizens[i].CitizenSprite.Texture, theCity.Citizens[i].CitizenSprite.Destination, theCity.Citizens[i].CitizenSprite.Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.Citizens[i].CitizenSprite.Texture, theCity.Citizens[i].CitizenSprite.Destination, theCity.Citizens[i].CitizenSprite.Source, new Color(255, 255, 255, MathHelper.Clamp(newAlpha, 0, 255)));
             }
             for (int i = 0; i < theCity.Soldiers.Length; i++)
             {
@@ -463,7 +463,7 @@ namespace Nightmare
                 else
                     newAlpha = 255;
 
-                mSpriteBatch.Draw(theCity.Soldiers[i].SoldierSprite.Texture, theCity.Soldiers[i].SoldierSprite.Destination, theCity.Soldiers[i].SoldierSprite.Source, new Color((byte)255, (byte)255, (byte)255, (byte)(MathHelper.Clamp(newAlpha, 0, 255))));
+                mSpriteBatch.Draw(theCity.Soldiers[i].SoldierSprite.Texture, theCity.Soldiers[i].SoldierSprite.Destination, theCity.Soldiers[i].SoldierSprite.Source, new Color(255, 255, 255, MathHelper.Clamp(newAlpha, 0, 255)));
             }
 
             // The mummy is drawn after buildings, citizens and soldiers so it stays on top, and

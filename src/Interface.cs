@@ -46,16 +46,16 @@ namespace Nightmare
             mSpriteBatch.Draw(upgradebutton.Texture, upgradebutton.Destination, upgradebutton.Source, Color.White);
             // Bar width is 129 px scaled by the percentage. For example, 50% gives (int)(129*0.5)
             // = 64 px.
-            mSpriteBatch.Draw(health, new Rectangle(28, 506, (int)(129 * ((double)currenthealth/(double)100)), 18), Color.White);
-            mSpriteBatch.Draw(mana, new Rectangle(28, 563, (int)(129 * ((double)currentmana/(double)100)), 18), Color.White);
+            mSpriteBatch.Draw(health, new Rectangle(28, 506, (int)(129 * ((double)currenthealth/100)), 18), Color.White);
+            mSpriteBatch.Draw(mana, new Rectangle(28, 563, (int)(129 * ((double)currentmana/100)), 18), Color.White);
             mSpriteBatch.Draw(active_ability.Texture, active_ability.Destination, active_ability.Source, Color.White);
         }
         public void UpdateInterface(double elapsed, int hp, int maxhp, int mp, int maxmp)
         {
             // maxhp and maxmp are expected to be above zero. For example, hp 75 with maxhp 150
             // gives 50.
-            currenthealth = (int)((double)hp / (double)maxhp * 100);
-            currentmana = (int)((double)mp / (double)maxmp * 100);
+            currenthealth = (int)((double)hp / maxhp * 100);
+            currentmana = (int)((double)mp / maxmp * 100);
         }
         public void UpdateMouse(double elapsed)
         {

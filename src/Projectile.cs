@@ -24,7 +24,7 @@ namespace Nightmare
                 // above or below the start is taken as one pixel to its left, the way Update then
                 // steps, so the divisor is never zero.
                 float run = destx - mSprite.Position.X;
-                slope = ((float)(desty - mSprite.Position.Y)) / (run == 0 ? -1 : run);
+                slope = (desty - mSprite.Position.Y) / (run == 0 ? -1 : run);
 
            
         }
