@@ -10,7 +10,7 @@ namespace Nightmare
     {
         /// <summary>
         /// Only Standing and Dead set a frame in the state setter. Walking picks its frames in
-        /// UpdateCitizenWalking, and Panicked is never set in the shown code.
+        /// UpdateCitizenWalking, and Panicked is never set.
         /// </summary>
         public enum CitizenState { Standing, Walking, Panicked, Dead }
         protected CitizenState mCitizenState = CitizenState.Standing;

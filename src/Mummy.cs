@@ -156,8 +156,7 @@ namespace Nightmare
             {
                 if (item.Value.theSprite.Visible)
                 {
-                    // Both pools draw with LocustTexture. Locust2Texture is never loaded in the
-                    // shown code.
+                    // Both pools draw with LocustTexture. Locust2Texture is never loaded.
                     theSpriteBatch.Draw(LocustTexture, item.Value.theSprite.Destination,
                             item.Value.theSprite.Source, Color.White);
                 }
